@@ -22,7 +22,7 @@ namespace TeileExport
             _fenster = fenster;
         }
 
-        /// <summary>The host's main window, the owner of the dialog and the messages.</summary>
+        /// <summary>The host's main window, the owner of the dialog.</summary>
         public IntPtr Handle { get { return _fenster; } }
 
         public int RootMenuItem { get { return Wurzel; } }
