@@ -47,8 +47,8 @@ namespace TeileExport.Tests
         {
             string quelle = Hilfe.Ordner(
                 "B | B.AD_ASM |\n  W<1> | c/Welle.AD_PRT |\n  Fehlt<1> | Fehlt.AD_PRT |\n"
-                    + "  W<2> | a/Welle.AD_PRT |\n  W<3> | b/Welle.AD_PRT |\n",
-                "a/Welle.AD_PRT", "b/Welle.AD_PRT", "c/Welle.AD_PRT");
+                    + "  W<2> | a/Welle.AD_PRT |\n  W<3> | b/Welle.AD_PRT |\n  V<1> | d/Welle_2.AD_PRT |\n",
+                "a/Welle.AD_PRT", "b/Welle.AD_PRT", "c/Welle.AD_PRT", "d/Welle_2.AD_PRT");
             string ziel = Hilfe.Ordner("");
             Protokoll.Beginnen(ziel);
             var einstellungen = new Einstellungen { AP203 = true, AP214 = false, AP242 = true };
@@ -56,9 +56,9 @@ namespace TeileExport.Tests
 
             Assert.Equal(new[] { "AP203", "AP242" }, Directory.GetDirectories(ziel).Select(Path.GetFileName).OrderBy(n => n));
             string ap242 = Path.Combine(ziel, "AP242");
-            Assert.Equal(new[] { "Welle.stp", "Welle_2.stp", "Welle_3.stp" }, Directory.GetFiles(ap242).Select(Path.GetFileName).OrderBy(n => n));
+            Assert.Equal(new[] { "Welle.stp", "Welle_2.stp", "Welle_2_2.stp", "Welle_3.stp" }, Directory.GetFiles(ap242).Select(Path.GetFileName).OrderBy(n => n));
             Assert.Contains("b/Welle.AD_PRT", File.ReadAllText(Path.Combine(ap242, "Welle_2.stp")));
-            Assert.Equal(6, ergebnis.Exportiert);
+            Assert.Equal(8, ergebnis.Exportiert);
             Assert.Equal(new[] { "Fehlt (AP203)", "Fehlt (AP242)" }, ergebnis.Fehler.Select(f => f.Split(':')[0]));
             Assert.Contains("FEHLER " + ergebnis.Fehler[1], File.ReadAllText(Protokoll.Pfad));
         }

@@ -144,9 +144,14 @@ namespace TeileExport
                 string basis = Basisname(_teile[k]);
                 int n;
                 zaehler.TryGetValue(basis, out n);
-                zaehler[basis] = n + 1;
                 // erstes mit seinem Namen, weitere mit _2, _3 …
-                dateiname[k] = n == 0 ? basis : basis + "_" + (n + 1);
+                string name = n == 0 ? basis : basis + "_" + (n + 1);
+                // Every name given is kept in zaehler, so a number that another part already has
+                // as its own name (a file "X_2") is skipped and no two parts share a file.
+                while (zaehler.ContainsKey(name)) name = basis + "_" + (++n + 1);
+                zaehler[basis] = n + 1;
+                if (name != basis) zaehler[name] = 1;
+                dateiname[k] = name;
             }
 
             // Je Teil (einmal, egal ob mehrfach im Baum) und je STEP-Version ein Export
