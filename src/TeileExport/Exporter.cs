@@ -93,7 +93,7 @@ namespace TeileExport
 
                     // gleiche Datei (egal ob mehrfach) = ein STEP
                     string schluessel = pfad.Length > 0
-                        ? System.IO.Path.GetFullPath(pfad)
+                        ? Path.GetFullPath(pfad)
                         : "ohne-datei:" + OhneInstanz(raw); // ohne Datei: nach Name dedupliziert
 
                     TeilEintrag vorhanden;
